@@ -337,6 +337,7 @@ namespace CalraVex{
 			// 
 			// statusBar
 			// 
+			this.statusBar.BackColor = System.Drawing.SystemColors.Control;
 			this.statusBar.Location = new System.Drawing.Point(0, 697);
 			this.statusBar.Name = "statusBar";
 			this.statusBar.Size = new System.Drawing.Size(1016, 16);
@@ -396,11 +397,14 @@ namespace CalraVex{
 
 			mediaViewer = new EVRIVOMediaViewer(this);
 
+			waveForm = new EVRIVOWaveForm(this);
+
 			ShowMDIForm(mp3Player);
 			ShowMDIForm(lyricsDisplayer);
 			ShowMDIForm(textEditor);
 			ShowMDIForm(projectForm);
 			ShowMDIForm(timeShifter);
+			ShowMDIForm(waveForm);
 			ShowMediaViewer();
 
 			// The config is built only after every child window exists and is shown, so all public
@@ -471,16 +475,16 @@ namespace CalraVex{
 		}
 
 		void OpenFile(string inFileName){
-			// The extension test ignores case. The lowercased path is what gets passed on, and
+			// The extension test ignores case. The path is passed on as chosen, and
 			// files with any other extension are skipped without a message.
 			string lowerCaseFileName = inFileName.ToLower();
 			if(lowerCaseFileName.EndsWith(".mp3") || lowerCaseFileName.EndsWith(".wav")){
-				mp3Player.OpenMp3(lowerCaseFileName);
+				mp3Player.OpenMp3(inFileName);
 				return;
 			}
 		
 			if(lowerCaseFileName.EndsWith(".txt")){
-				textEditor.OpenTextFile(lowerCaseFileName,null);
+				textEditor.OpenTextFile(inFileName,null);
 				return;
 			}
 

@@ -801,10 +801,10 @@ namespace CalraVex
 			foreach(string category in categoryBox.Items)
 			{
 				// A case-insensitive match that uses the stored spelling in the path. For example,
-				// typing "rock" lists the subfolders of StartupPath\songs\Rock.
+				// typing "rock" lists the subfolders of StartupPath\Songs\Rock.
 				if(category.Length==categoryBox.Text.Length && category.ToLower()==categoryBox.Text.ToLower())
 				{
-					string folder=System.Windows.Forms.Application.StartupPath+"\\songs\\"+category;
+					string folder=System.Windows.Forms.Application.StartupPath+"\\Songs\\"+category;
 					string[] projects=System.IO.Directory.GetDirectories(folder);
 					// The project list is replaced by the subfolders of that category only, so
 					// names from other categories drop out.

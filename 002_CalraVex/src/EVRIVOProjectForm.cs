@@ -714,6 +714,7 @@ namespace CalraVex {
 			project = FindProject(projectTree.SelectedNode);
 			currentProject = project;
 			SetCurrentProject(currentProject);
+			toolsForm.mediaViewer.UpdateMedia();
 		}
 
 		private void SetCurrentProject(EVRIVOProject project) {

@@ -112,6 +112,8 @@ namespace CalraVex {
                 this.sound.readData(rawPtr, (uint)rawBytes, ref bufferlength);
 
 				Marshal.Copy(rawPtr, rawBuffer,0,rawBuffer.Length);
+				this.audiolength	= (int)bufferlengthms;
+				this.peakdata	= rawBuffer;
 
 				Marshal.FreeHGlobal(rawPtr);
 			}

@@ -537,6 +537,8 @@ namespace CalraVex
             // trackbar range.
             result = system.createSound(fileName, FMOD.MODE.LOOP_NORMAL | FMOD.MODE._2D | FMOD.MODE.SOFTWARE | FMOD.MODE.CREATESTREAM | FMOD.MODE.ACCURATETIME, ref sound);
             ERRCHECK(result);
+            waveForm = toolsForm.waveForm;
+            waveForm.SetSound(sound);
 
             uint lenms = 0;
             result = sound.getLength(ref lenms, FMOD.TIMEUNIT.MS);
