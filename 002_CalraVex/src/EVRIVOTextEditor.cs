@@ -864,6 +864,7 @@ namespace CalraVex
 			textBox1.Text			= textFile.text;
 			lyricsDisplayer.SetTextFile(textFile);
 			CheckCurrentProject();
+			hasChanged				= false;
 			SetTitle();
 		}
 		public bool CheckCurrentProject()
