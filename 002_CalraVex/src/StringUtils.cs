@@ -515,7 +515,7 @@ namespace CalraVex
                         done = true;
                     }
                 }
-                if (done && testGrid.timeSet [i]) {
+                if (done && testGrid.timeSet [i] && lNum > trimmedLine.Length) {
                     outString += MSToString (testGrid.times [i] [0]);
                     break;
                 }
