@@ -914,9 +914,9 @@ namespace CalraVex {
                 for (j = 0; j < sortedProjects.Count - 1; j++) {
 					EVRIVOProject p1 = (EVRIVOProject)sortedProjects[j];
 					EVRIVOProject p2 = (EVRIVOProject)sortedProjects[j+1];
-                    if (p1.category.CompareTo(p2.category) < 0) {
+                    if (p1.category.CompareTo(p2.category) > 0) {
 						sortedProjects.Remove(p1);
-						sortedProjects.Insert(j, p1);
+						sortedProjects.Insert(j+1, p1);
 					}
 
 				}

@@ -216,7 +216,8 @@ namespace CalraVex.Tests
 		{
 			return delegate(Form form)
 			{
-				if(form.GetType().FullName.IndexOf("FolderBrowser") < 0)
+				FieldInfo owner = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance);
+				if(!form.Visible || owner == null || owner.GetValue(form) != dialog)
 				{
 					return false;
 				}
