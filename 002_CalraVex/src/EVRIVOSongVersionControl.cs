@@ -55,7 +55,7 @@ namespace CalraVex {
 			// 
 			// versionLabel
 			// 
-			this.versionLabel.Location = new System.Drawing.Point(0, 4);
+			this.versionLabel.Location = new System.Drawing.Point(0, 5);
 			this.versionLabel.Name = "versionLabel";
 			this.versionLabel.Size = new System.Drawing.Size(56, 16);
 			this.versionLabel.TabIndex = 0;
@@ -65,7 +65,7 @@ namespace CalraVex {
 			// 
 			this.versionBox.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.versionBox.Location = new System.Drawing.Point(56, 0);
+			this.versionBox.Location = new System.Drawing.Point(56, 1);
 			this.versionBox.Name = "versionBox";
 			this.versionBox.Size = new System.Drawing.Size(184, 20);
 			this.versionBox.TabIndex = 1;
@@ -76,14 +76,14 @@ namespace CalraVex {
 			this.OpenButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
 			this.OpenButton.Location = new System.Drawing.Point(248, 0);
 			this.OpenButton.Name = "OpenButton";
-			this.OpenButton.Size = new System.Drawing.Size(72, 20);
+			this.OpenButton.Size = new System.Drawing.Size(72, 23);
 			this.OpenButton.TabIndex = 2;
 			this.OpenButton.Text = "Open";
 			this.OpenButton.Click += new System.EventHandler(this.OpenButton_Click);
 			// 
 			// commentLabel
 			// 
-			this.commentLabel.Location = new System.Drawing.Point(0, 28);
+			this.commentLabel.Location = new System.Drawing.Point(0, 32);
 			this.commentLabel.Name = "commentLabel";
 			this.commentLabel.Size = new System.Drawing.Size(56, 16);
 			this.commentLabel.TabIndex = 3;
@@ -93,7 +93,7 @@ namespace CalraVex {
 			// 
 			this.commentBox.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.commentBox.Location = new System.Drawing.Point(56, 24);
+			this.commentBox.Location = new System.Drawing.Point(56, 28);
 			this.commentBox.Name = "commentBox";
 			this.commentBox.Size = new System.Drawing.Size(264, 20);
 			this.commentBox.TabIndex = 4;
@@ -103,7 +103,7 @@ namespace CalraVex {
 			// 
 			this.filesLabel.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.filesLabel.Location = new System.Drawing.Point(0, 48);
+			this.filesLabel.Location = new System.Drawing.Point(0, 52);
 			this.filesLabel.Name = "filesLabel";
 			this.filesLabel.Size = new System.Drawing.Size(320, 16);
 			this.filesLabel.TabIndex = 5;
@@ -119,7 +119,7 @@ namespace CalraVex {
 			this.Controls.Add(this.versionBox);
 			this.Controls.Add(this.versionLabel);
 			this.Name = "EVRIVOSongVersionControl";
-			this.Size = new System.Drawing.Size(320, 72);
+			this.Size = new System.Drawing.Size(320, 76);
 			this.ResumeLayout(false);
 		}
 		#endregion
