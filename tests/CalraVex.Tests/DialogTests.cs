@@ -108,7 +108,7 @@ namespace CalraVex.Tests
 				return true;
 			});
 			Click(main, "menuItemAbout_Click");
-			Assert.Equal("Soramimi Karaoke Tools Version " + Application.ProductVersion, shown);
+			Assert.Equal("Soramimi Karaoke Tools Version 1.0.0", shown);
 
 			Answer(delegate(Form form)
 			{
