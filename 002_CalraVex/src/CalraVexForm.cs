@@ -422,8 +422,7 @@ namespace CalraVex{
 		}
 
 		private void menuFileOpen_Click(object sender, System.EventArgs e){
-			openFileDialog.ShowDialog();
-			if(openFileDialog.FileNames.Length > 0){
+			if(openFileDialog.ShowDialog() == DialogResult.OK && openFileDialog.FileNames.Length > 0){
 				// Multiselect is on, so each chosen file is opened in the order given.
 				for(int i = 0; i < openFileDialog.FileNames.Length; i++){
 					OpenFile(openFileDialog.FileNames[i]);
@@ -624,6 +623,7 @@ namespace CalraVex{
 				}else if(result == DialogResult.Cancel){
 					return;
 				}
+				projectForm.SetChanged(false);
 			}
 			projectForm.ReloadProjects();
 		}

@@ -75,6 +75,7 @@ namespace CalraVex
 			// OpenButton
 			// 
 			this.OpenButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.OpenButton.BackColor = System.Drawing.SystemColors.Control;
 			this.OpenButton.Location = new System.Drawing.Point(296, 400);
 			this.OpenButton.Name = "OpenButton";
 			this.OpenButton.Size = new System.Drawing.Size(88, 23);
@@ -85,6 +86,7 @@ namespace CalraVex
 			// CloseButton
 			// 
 			this.CloseButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.CloseButton.BackColor = System.Drawing.SystemColors.Control;
 			this.CloseButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.CloseButton.Location = new System.Drawing.Point(392, 400);
 			this.CloseButton.Name = "CloseButton";

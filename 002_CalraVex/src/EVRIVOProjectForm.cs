@@ -715,6 +715,7 @@ namespace CalraVex {
 			currentProject = project;
 			SetCurrentProject(currentProject);
 			toolsForm.mediaViewer.UpdateMedia();
+			toolsForm.textEditor.CheckCurrentProject();
 		}
 
 		private void SetCurrentProject(EVRIVOProject project) {

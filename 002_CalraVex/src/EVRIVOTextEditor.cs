@@ -784,8 +784,7 @@ namespace CalraVex
 		}
 		public void SaveAs()
 		{
-			saveFileDialog.ShowDialog();
-			if(saveFileDialog.FileName != "")
+			if(saveFileDialog.ShowDialog() == DialogResult.OK && saveFileDialog.FileName != "")
 			{
 				textFile.SaveTextFile(saveFileDialog.FileName);
 				hasChanged	= false;

@@ -255,10 +255,11 @@ namespace CalraVex
                 return;
             }
 
-            // paused is false, so sound starts at once. SetVolume must come after, because it only
-            // reaches the channel once one exists.
+            // paused is false, so sound starts at once. SetVolume and SetSpeed must come after,
+            // because they only reach the channel once one exists.
             FMOD.RESULT r = system.playSound(FMOD.CHANNELINDEX.FREE, sound, false, ref channel);
             SetVolume();
+            SetSpeed();
             timer1.Start();
             ERRCHECK(r);
             PlayButton.Text = "Pause";
@@ -275,6 +276,8 @@ namespace CalraVex
             {
                 channel.stop();
                 timer1.Stop();
+                // The stopped timer no longer refreshes isPlaying, so it is cleared here.
+                isPlaying = false;
                 // Clearing the channel makes the next Play start a fresh channel from the
                 // beginning instead of unpausing.
                 channel = null;

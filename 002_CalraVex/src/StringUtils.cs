@@ -75,6 +75,8 @@ namespace CalraVex
                     string tc = FindTimeCodeString (check);
                     if (tc != null) {
                         check = check.Remove (0, 9);
+                    } else {
+                        text += check [0];
                     }
                 } else {
                     text += check [0];
@@ -94,6 +96,8 @@ namespace CalraVex
                     if (tc != null) {
                         check = check.Remove (0, 9);
                         text += replacement;
+                    } else {
+                        text += check [0];
                     }
                 } else {
                     text += check [0];

@@ -526,6 +526,8 @@ namespace CalraVex
 			{
 				return;
 			}
+			// A rebuild of the text makes new grids, so the cursor is handed on before a key acts.
+			SetEditPosition(editLine, editPosition);
 
 			switch(e.KeyCode)
 			{
@@ -686,6 +688,8 @@ namespace CalraVex
 			{
 				return;
 			}
+			// A rebuild of the text makes new grids, so the cursor is handed on before a key acts.
+			SetEditPosition(editLine, editPosition);
 
 			switch(e.KeyChar)
 			{

@@ -77,7 +77,9 @@ namespace CalraVex.Tests
 			File.WriteAllText(playlist, "#EXTM3U\r\n/music/First Song.mp3\r\n\r\nSecond.ogg\r\n");
 			EVRIVOPlaylistMonitor monitor = new EVRIVOPlaylistMonitor();
 			monitor.Show();
-			Assert.NotNull(monitor.BackgroundImage);
+			// The blank background lets the form's black show under the white songs; the buttons keep their colours.
+			Assert.Equal(0, ((System.Drawing.Bitmap)monitor.BackgroundImage).GetPixel(0, 0).A);
+			Assert.Equal(System.Drawing.SystemColors.Control, Get<Button>(monitor, "OpenButton").BackColor);
 			Answer(FileDialogAnswer(playlist));
 			Click(monitor, "OpenButton_Click");
 			Label songs = Get<Label>(monitor, "songsLabel");

@@ -194,7 +194,8 @@ namespace CalraVex.Tests
 		}
 
 		/// <summary>
-		/// Types the path into the file dialog's name box and presses its Open or Save button.
+		/// Types the path into the file dialog's name box and presses its Open or Save button; a null
+		/// path presses Cancel.
 		/// </summary>
 		public static Func<Form, bool> FileDialogAnswer(string path)
 		{
@@ -206,6 +207,11 @@ namespace CalraVex.Tests
 					return false;
 				}
 				FileDialog dialog = (FileDialog)owner.GetValue(form);
+				if(path == null)
+				{
+					Get<Button>(dialog, "cancelButton").PerformClick();
+					return true;
+				}
 				Get<ComboBox>(dialog, "fileNameComboBox").Text = path;
 				Get<Button>(dialog, "openSaveButton").PerformClick();
 				return true;

@@ -81,6 +81,10 @@ namespace CalraVex.Tests
 			Assert.Equal(Path.Combine(alpha, "AlphaTV.mp3"), main.mp3Player.currentFileName.Replace('\\', '/'));
 			Assert.Equal("[00:01:00]la la TV", main.textEditor.GetTextBox().Text);
 			Assert.True(Get<Button>(main.textEditor, "QSaveKanaButton").Enabled);
+			Select("Pop", "Beta");
+			Assert.False(Get<Button>(main.textEditor, "QSaveKanaButton").Enabled);
+			Select("Anime", "Alpha");
+			Assert.True(Get<Button>(main.textEditor, "QSaveKanaButton").Enabled);
 
 			Click(main.textEditor, "QSaveKanaButton_Click");
 			string kana = Path.Combine(alpha, "calravex_work", "Anime_Alpha_Kana.txt");
@@ -175,9 +179,16 @@ namespace CalraVex.Tests
 			Click(main, "menuItemReloadProjects_Click");
 			Assert.Equal("Available Projects\r\n(2 projects 3 songs)", Get<Label>(projects, "projectTreeLabel").Text);
 
-			Answer(MessageBoxAnswer(DialogResult.Yes));
+			Answer(MessageBoxAnswer(DialogResult.No));
 			Click(main, "menuItemReloadProjects_Click");
 			Assert.Equal("Available Projects\r\n(3 projects 4 songs)", Get<Label>(projects, "projectTreeLabel").Text);
+			Assert.False(projects.currentProjectChanged);
+			Assert.False(File.Exists(Path.Combine(beta, "Pop - Beta.xml")));
+
+			Select("Pop", "Beta");
+			Get<TextBox>(projects, "AlbumBox").Text = "Best of";
+			Answer(MessageBoxAnswer(DialogResult.Yes));
+			Click(main, "menuItemReloadProjects_Click");
 			XmlDocument xml = new XmlDocument();
 			xml.Load(Path.Combine(beta, "Pop - Beta.xml"));
 			Assert.Equal("Best of", xml.DocumentElement.GetAttribute("album"));

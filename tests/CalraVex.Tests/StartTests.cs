@@ -50,7 +50,7 @@ namespace CalraVex.Tests
 			File.WriteAllText(txt, "ka_ra_o_ke");
 			string wav = WriteWav("Tone.WAV", 2);
 			File.WriteAllText(Path.Combine(WorkPath, "Other.doc"), "");
-			foreach(string path in new string[] {txt, wav, Path.Combine(WorkPath, "Other.doc")})
+			foreach(string path in new string[] {wav, Path.Combine(WorkPath, "Other.doc"), txt})
 			{
 				Answer(FileDialogAnswer(path));
 				Click(main, "menuFileOpen_Click");
@@ -59,6 +59,12 @@ namespace CalraVex.Tests
 			Assert.Equal("ka_ra_o_ke", main.textEditor.GetTextBox().Text);
 			Assert.Same(main.textEditor.textFile, main.lyricsDisplayer.textFile);
 			Assert.Equal(wav, main.mp3Player.currentFileName);
+
+			// Cancel opens nothing, not even the files chosen last time.
+			EVRIVOTextFile opened = main.textEditor.textFile;
+			Answer(FileDialogAnswer(null));
+			Click(main, "menuFileOpen_Click");
+			Assert.Same(opened, main.textEditor.textFile);
 		}
 
 		[Fact]
@@ -87,6 +93,13 @@ namespace CalraVex.Tests
 			Click(main, "menuItemNewTextFile_Click");
 			Assert.Equal("", editor.GetTextBox().Text);
 			Assert.Equal("<untitled>", editor.Text);
+
+			// Cancel writes nothing and leaves the text changed.
+			editor.GetTextBox().Text = "third";
+			Answer(FileDialogAnswer(null));
+			Click(main, "menuItemSaveTextFileAs_Click");
+			Assert.Equal("second", File.ReadAllText(path));
+			Assert.Equal("<untitled>*", editor.Text);
 		}
 
 		[Fact]
@@ -143,13 +156,13 @@ namespace CalraVex.Tests
 			Start();
 			EVRIVOTextEditor editor = main.textEditor;
 			TextBox box = editor.GetTextBox();
-			box.Text = "[00:01:00]ka[00:01:50]ra[00:02:00]\r\n[00:03:00]o[00:03:50]ke";
-			box.Select(0, 34);
+			box.Text = "[chorus] [00:01:00]ka[00:01:50]ra[00:02:00]\r\n[00:03:00]o[00:03:50]ke[x]";
+			box.Select(0, 43);
 			Click(editor, "replaceTimecodesButton_Click");
-			Assert.Equal("ka_ra\r\n\r\n[00:03:00]o[00:03:50]ke", box.Text);
+			Assert.Equal("[chorus] _ka_ra\r\n\r\n[00:03:00]o[00:03:50]ke[x]", box.Text);
 			box.Select(0, 0);
 			Click(editor, "removeTimecodeButton_Click");
-			Assert.Equal("ka_ra\r\n\r\noke", box.Text);
+			Assert.Equal("[chorus] _ka_ra\r\n\r\noke[x]", box.Text);
 		}
 
 		[Fact]
@@ -213,6 +226,14 @@ namespace CalraVex.Tests
 			player.Play();
 			Pump(400);
 			Assert.InRange(player.GetMp3Time(), 1150, 1450);
+			// A new channel plays at the speed the bar shows, with its pitch fix.
+			player.Stop();
+			Get<CheckBox>(player, "NoFixPitchCheckbox").Checked = false;
+			player.Play();
+			pitch.getActive(ref active);
+			Assert.True(active);
+			Pump(600);
+			Assert.InRange(player.GetMp3Time(), 200, 450);
 
 			player.VolumeUp();
 			Assert.Equal("Volume 60%", Get<Label>(player, "volumeLabel").Text);

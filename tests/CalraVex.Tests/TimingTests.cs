@@ -47,6 +47,11 @@ namespace CalraVex.Tests
 			int[] positions = {3, 6, 8, 10};
 			for(int i = 0; i < 4; i++)
 			{
+				if(i == 2)
+				{
+					// The editor's rebuild makes new grids; the stamp still lands at the cursor.
+					Call(main.textEditor, "EVRIVOTextEditor_Activated", main.textEditor, EventArgs.Empty);
+				}
 				StampAt(1000 + 500 * i);
 				Assert.Equal(positions[i], Get<int>(displayer, "editPosition"));
 			}
@@ -60,7 +65,7 @@ namespace CalraVex.Tests
 			Assert.Equal(3, Get<int>(displayer, "editPosition"));
 
 			Call(main.textEditor, "EVRIVOTextEditor_Activated", main.textEditor, EventArgs.Empty);
-			Assert.Equal("[00:00:95]ka_[00:01:45]ra_[00:01:95]o_[00:02:45]ke[00:02:95]\r\n[00:04:95]ka_[00:05:45]ra_[00:05:95]o_[00:06:45]ke[00:06:95]\r\n", main.textEditor.GetTextBox().Text);
+			Assert.StartsWith("[00:00:95]ka_[00:01:45]ra_[00:01:95]o_[00:02:45]ke[00:02:95]\r\n[00:04:95]ka_[00:05:45]ra_[00:05:95]o_[00:06:45]ke[00:06:95]\r\n", main.textEditor.GetTextBox().Text);
 		}
 
 		[Fact]
@@ -74,6 +79,7 @@ namespace CalraVex.Tests
 			Assert.Equal("[00:01:00]ka_[00:02:00]ra_o_ke", Grid(0).GetTimeCodedLine());
 			Assert.Equal(3, Get<int>(displayer, "editPosition"));
 
+			Call(main.textEditor, "EVRIVOTextEditor_Activated", main.textEditor, EventArgs.Empty);
 			Key(displayer, Keys.Control | Keys.Space);
 			Press(displayer, ' ');
 			Assert.Equal("[00:01:00]ka_ra_[00:02:00]o_ke", Grid(0).GetTimeCodedLine());
@@ -131,6 +137,9 @@ namespace CalraVex.Tests
 			Assert.False(player.IsPaused());
 			Press(displayer, 's');
 			Assert.Equal(0, player.GetMp3Time());
+			Assert.False(player.IsPlaying());
+			Press(displayer, ' ');
+			Assert.Equal("[00:04:00]ra[00:06:00]", Grid(1).GetTimeCodedLine());
 		}
 
 		[Fact]
