@@ -433,6 +433,11 @@ namespace CalraVex
 
 		private void EVRIVOLyricsDisplayer_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
+			// With no lyrics loaded there is no line to move in or time, so the keys are ignored.
+			if(textFile == null  ||  textFile.lines == null)
+			{
+				return;
+			}
 			switch(e.KeyCode)
 			{
 				case Keys.Up:
@@ -684,7 +689,8 @@ namespace CalraVex
 					break;
 			}
 
-			if(editMode == false)
+			// The timing keys below need edit mode and loaded lyrics.
+			if(editMode == false  ||  textFile == null  ||  textFile.lines == null)
 			{
 				return;
 			}

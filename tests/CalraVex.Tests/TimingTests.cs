@@ -112,7 +112,21 @@ namespace CalraVex.Tests
 		[Fact]
 		public void PlayerKeysSeekPlayStopAndChangeVolumeAndSpeed()
 		{
-			StartPlaying("ka\r\n[00:04:00]ra[00:06:00]");
+			// Before any lyrics are loaded, the player keys act and the other keys are ignored.
+			Start();
+			displayer = main.lyricsDisplayer;
+			player = main.mp3Player;
+			player.OpenMp3(WriteWav("song.wav", 20));
+			Key(displayer, Keys.Down);
+			Key(displayer, Keys.Delete);
+			Press(displayer, 'p');
+			Pump(50);
+			Press(displayer, ' ');
+			Assert.True(player.IsPlaying());
+			Press(displayer, 'p');
+			Assert.True(player.IsPaused());
+
+			main.textEditor.GetTextBox().Text = "ka\r\n[00:04:00]ra[00:06:00]";
 			player.SetMp3Time(5000);
 			Press(displayer, '[');
 			Assert.Equal(2500, player.GetMp3Time());
