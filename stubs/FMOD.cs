@@ -156,6 +156,7 @@ namespace FMOD
 		private global::System.IDisposable decoder;
 		private NLayer.MpegFile mpegFile;
 		private NAudio.Wave.ISampleProvider waveSamples;
+		private NAudio.Wave.WaveFileReader waveReader;
 
 		internal Sound(string name, MODE inMode)
 		{
@@ -172,6 +173,7 @@ namespace FMOD
 			{
 				NAudio.Wave.WaveFileReader reader = new NAudio.Wave.WaveFileReader(name);
 				decoder = reader;
+				waveReader = reader;
 				sampleRate = reader.WaveFormat.SampleRate;
 				channels = reader.WaveFormat.Channels;
 				frames = reader.Length / reader.WaveFormat.BlockAlign;
@@ -192,6 +194,35 @@ namespace FMOD
 		public RESULT getLength(ref uint length, TIMEUNIT lengthtype)
 		{
 			length = lengthtype == TIMEUNIT.PCM ? (uint)frames : LengthMs;
+			return RESULT.OK;
+		}
+
+		/// <summary>
+		/// A sound plays at its own sample rate, at full volume, in the middle, at the middle
+		/// priority.
+		/// </summary>
+		public RESULT getDefaults(ref float frequency, ref float volume, ref float pan, ref int priority)
+		{
+			frequency = sampleRate;
+			volume = 1;
+			pan = 0;
+			priority = 128;
+			return RESULT.OK;
+		}
+
+		/// <summary>
+		/// Moves the position that readData reads from to a PCM sample.
+		/// </summary>
+		public RESULT seekData(uint pcm)
+		{
+			if(mpegFile != null)
+			{
+				mpegFile.Time = global::System.TimeSpan.FromSeconds((double)pcm / sampleRate);
+			}
+			else
+			{
+				waveReader.Position = pcm * waveReader.WaveFormat.BlockAlign;
+			}
 			return RESULT.OK;
 		}
 

@@ -530,6 +530,11 @@ namespace CalraVex{
 		}
 
 		private void menuItemTimeShifter_Click(object sender, System.EventArgs e){
+			// A closed time shifter is disposed, so a new one is built as an MDI child first.
+			if(!FormIsActive(timeShifter)){
+				timeShifter = new EVRIVOTimeShiftForm(this);
+				timeShifter.MdiParent = this;
+			}
 			timeShifter.Visible = !timeShifter.Visible;
 		}
 
@@ -556,6 +561,7 @@ namespace CalraVex{
 		private void menuItemExportProjects_Click(object sender, System.EventArgs e){
 			EVRIVOExportProjectForm exportProject = new EVRIVOExportProjectForm(this);
 			exportProject.ShowDialog();
+			exportProject.Dispose();
 		}
 
 		private void CalraVexForm_Closing(object sender, System.ComponentModel.CancelEventArgs e){
@@ -591,6 +597,7 @@ namespace CalraVex{
 		private void menuItemPlaylistMonitor_Click(object sender, System.EventArgs e){
 			EVRIVOPlaylistMonitor playlistMonitor = new EVRIVOPlaylistMonitor();
 			playlistMonitor.ShowDialog();
+			playlistMonitor.Dispose();
 		}
 
 		private void menuItemMediaViewer_Click(object sender, System.EventArgs e){

@@ -479,8 +479,7 @@ namespace CalraVex
 		private void browseMp3Button_Click(object sender, System.EventArgs e)
 		{
 			openFileDialog1.DefaultExt="mp3";
-			openFileDialog1.ShowDialog();
-			if(openFileDialog1.FileName!="")
+			if(openFileDialog1.ShowDialog()==DialogResult.OK && openFileDialog1.FileName!="")
 			{
 				mp3TextBox.Text=openFileDialog1.FileName;
 			}
@@ -489,8 +488,7 @@ namespace CalraVex
 		private void browseTxtButton_Click(object sender, System.EventArgs e)
 		{
 			openFileDialog1.DefaultExt="txt";
-			openFileDialog1.ShowDialog();
-			if(openFileDialog1.FileName!="")
+			if(openFileDialog1.ShowDialog()==DialogResult.OK && openFileDialog1.FileName!="")
 			{
 				txtTextBox.Text=openFileDialog1.FileName;
 			}
@@ -652,10 +650,10 @@ namespace CalraVex
 
 			// Version checks apply only when adding to an existing project; otherwise the version
 			// box is ignored.
+			versionLabel.ForeColor=Color.Empty;
+			versionErrorLabel.Visible=false;
 			if(addToProjectBox.Checked==true)
 			{
-				versionLabel.ForeColor=Color.Empty;
-				versionErrorLabel.Visible=false;
 				if(versionBox.Text=="")
 				{
 					versionLabel.ForeColor=Color.Red;
@@ -824,6 +822,7 @@ namespace CalraVex
 			// existing category and project falls back to creating a new project.
 			addProject=null;
 			addToProjectBox.Checked=false;
+			versionBox.Enabled=false;
 			versionLabel.Enabled=false;
 			bool categoryFound=false;
 
@@ -871,9 +870,10 @@ namespace CalraVex
 						break;
 					}
 				}
-				versionBox.Enabled=true;
-				versionLabel.Enabled=true;
-				addToProjectBox.Checked=true;
+				// A folder that holds no loaded project is no project to add to.
+				versionBox.Enabled=addProject!=null;
+				versionLabel.Enabled=addProject!=null;
+				addToProjectBox.Checked=addProject!=null;
 			}
 		}
 
@@ -961,6 +961,12 @@ namespace CalraVex
 				}
 			}
 
+			// A failed copy has been reported, and no project is written for files that are missing.
+			if(copyOk==false)
+			{
+				return;
+			}
+
 			EVRIVOSong newSong=new EVRIVOSong();
 			if(addProject!=null)
 			{
@@ -1041,7 +1047,11 @@ namespace CalraVex
 
 		private void versionBox_TextChanged(object sender, System.EventArgs e)
 		{
-			SetNewFileNames();
+			// Names typed by hand are kept while copy/rename is off.
+			if(copyRenameBox.Checked==true)
+			{
+				SetNewFileNames();
+			}
 			CheckInputs();
 		}
 

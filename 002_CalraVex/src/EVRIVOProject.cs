@@ -72,10 +72,11 @@ namespace CalraVex {
 						else if(a.Name == "comment")
 							comment = a.Value;
 					}
-					// Each child of "song" becomes one version. A child with another tag still
-					// produces a song after the warning.
+					// Each child element of "song" becomes one version. A child with another tag
+					// still produces a song after the warning; comments and text are skipped.
 					foreach(XmlNode vnode in node.ChildNodes) {
-						list.Add(CreateSongFromVersionNode(vnode));
+						if(vnode.NodeType == XmlNodeType.Element)
+							list.Add(CreateSongFromVersionNode(vnode));
 					}
 				}
 			}
@@ -143,6 +144,7 @@ namespace CalraVex {
 		public void FindExtraMedia() {
 			aviFileName = "";
 			jpgFileName = "";
+			sncFileName = "";
 			if(projectFolder == "") return;
 
 			string[] files = Directory.GetFiles(projectFolder);

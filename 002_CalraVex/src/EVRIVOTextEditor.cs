@@ -563,13 +563,14 @@ namespace CalraVex
 		{
 			int i;			
 			
-			// Rebuilds the text from the grid, one CRLF-ended line per entry. Each line's changed
-			// flag is cleared so the next activation does not rebuild again. Assigning
-			// textBox1.Text then parses the time codes again.
+			// Rebuilds the text from the grid, with CRLF between the lines as they were split, so
+			// no empty line is added at the end. Each line's changed flag is cleared so the next
+			// activation does not rebuild again. Assigning textBox1.Text then parses the time codes
+			// again.
 			textFile.text = "";
 			for(i = 0; i < textFile.lines.Length; i++)
 			{
-				textFile.text = textFile.text + textFile.timeCodeGrid[i].GetTimeCodedLine() + "\r\n";
+				textFile.text = textFile.text + textFile.timeCodeGrid[i].GetTimeCodedLine() + (i < textFile.lines.Length-1 ? "\r\n" : "");
 				textFile.timeCodeGrid[i].SetChanged(false);
 			}
 			textBox1.Text	= textFile.text;
@@ -709,10 +710,10 @@ namespace CalraVex
 			{
 				return;
 			}
-			DialogResult result = MessageBox.Show("Convert all instances of '" + tb.SelectedText + "'to uppercase?", "Make uppercase", MessageBoxButtons.OKCancel );
-			if(result == DialogResult.OK)
+			DialogResult result = MessageBox.Show("Convert all instances of '" + tb.SelectedText + "'to uppercase?", "Make uppercase", MessageBoxButtons.YesNoCancel );
+			if(result == DialogResult.Yes)
 			{
-				// OK converts every occurrence in the whole text, not just the selection.
+				// Yes converts every occurrence in the whole text, No just the selection.
 				string curString = tb.SelectedText;
 				tb.Text = tb.Text.Replace(curString, curString.ToUpper());
 			}
@@ -729,10 +730,10 @@ namespace CalraVex
 			{
 				return;
 			}
-			DialogResult result = MessageBox.Show("Convert all instances of '" + tb.SelectedText + "'to lowercase?", "Make lowercase", MessageBoxButtons.OKCancel );
-			if(result == DialogResult.OK)
+			DialogResult result = MessageBox.Show("Convert all instances of '" + tb.SelectedText + "'to lowercase?", "Make lowercase", MessageBoxButtons.YesNoCancel );
+			if(result == DialogResult.Yes)
 			{
-				// OK converts every occurrence in the whole text, not just the selection.
+				// Yes converts every occurrence in the whole text, No just the selection.
 				string curString = tb.SelectedText;
 				tb.Text = tb.Text.Replace(curString, curString.ToLower());
 			}
@@ -744,12 +745,21 @@ namespace CalraVex
 		}
 		private void ConvertRomajiSepButton_Click(object sender, System.EventArgs e)
 		{
+			// Without a loaded kana table there is nothing to convert with.
+			if(kanaTable == null)
+			{
+				return;
+			}
 			// Results go to the right-hand preview pane. Copy moves them into the editor.
 			textBox2.Text		= kanaTable.BreakupRomajiString(textBox1.Text, 0);
 		}
 
 		private void ConvHiraganaButton_Click(object sender, System.EventArgs e)
 		{
+			if(kanaTable == null)
+			{
+				return;
+			}
 			textBox2.Text		= kanaTable.BreakupRomajiString(textBox1.Text, 1);
 		}
 
@@ -775,8 +785,7 @@ namespace CalraVex
 		}
 		public void Open()
 		{
-			openFileDialog.ShowDialog();
-			if(openFileDialog.FileName != "")
+			if(openFileDialog.ShowDialog() == DialogResult.OK && openFileDialog.FileName != "")
 			{
 				OpenTextFile(openFileDialog.FileName, null);
 			}

@@ -80,12 +80,17 @@ namespace CalraVex {
 		public void UpdateTextFromLines() {
 			this.text = "";
 			for(int i=0; i<lines.Length; i++) {
-				// Every line, including the last, ends with CRLF.
-				this.text += lines[i] + "\r\n";
+				// CRLF stands between the lines, as SplitLines found them, so a text that ends
+				// with a newline keeps its last, empty line and gains none.
+				this.text += lines[i] + (i < lines.Length-1 ? "\r\n" : "");
 			}
 		}
 
 		public bool CanSubtract(int t) {
+			// A text whose lines were never split holds no codes to shift.
+			if(timeCodeGrid == null) {
+				return true;
+			}
 			foreach(EVRIVOTimeCodeGrid g in timeCodeGrid) {
 				string line = g.GetLineOnly();
 
@@ -105,6 +110,9 @@ namespace CalraVex {
 		}
 
 		public void ShiftTimes(int t) {
+			if(timeCodeGrid == null) {
+				return;
+			}
 			foreach(EVRIVOTimeCodeGrid g in timeCodeGrid) {
 				string line = g.GetLineOnly();
 

@@ -57,6 +57,11 @@ namespace CalraVex
 						textPos += 9;
 						prevCode = code;
 					}
+					else
+					{
+						// A bracket that starts no code is text.
+						oldText+= work[0].ToString();
+					}
 				}
 				else
 				{
@@ -65,6 +70,9 @@ namespace CalraVex
 				work = work.Remove(0,1);
 				textPos++;
 			}
+			// The text after the last stamp belongs to it.
+			if(prevCode!=null)
+				prevCode.SetText(oldText);
 
 			EVRIVOTimeCodeString timeStr = new EVRIVOTimeCodeString();
 			timeStr.SetFromList(list);

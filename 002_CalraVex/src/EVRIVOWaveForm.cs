@@ -108,7 +108,9 @@ namespace CalraVex {
 				int rawBytes = rawBuffer.Length * sizeof(short);
 				IntPtr rawPtr = Marshal.AllocHGlobal(rawBytes);
 
-                // bufferlength is overwritten with the bytes actually read.
+                // The samples are read from the position pos (ms) on. bufferlength is overwritten
+                // with the bytes actually read.
+                this.sound.seekData((uint)((long)pos * bufferlength / bufferlengthms));
                 this.sound.readData(rawPtr, (uint)rawBytes, ref bufferlength);
 
 				Marshal.Copy(rawPtr, rawBuffer,0,rawBuffer.Length);
@@ -151,6 +153,8 @@ namespace CalraVex {
 			int pos			= this.toolsForm.mp3Player.GetMp3Time();
 
 			if (peakdata == null){
+				panl1.Dispose();
+				pwhil.Dispose();
 				return;
 			}
 
@@ -165,6 +169,8 @@ namespace CalraVex {
 				}
 				pos_int++;
 			}
+			panl1.Dispose();
+			pwhil.Dispose();
 
         }
 
@@ -178,7 +184,7 @@ namespace CalraVex {
 
 		private void timer1_Tick(object sender, System.EventArgs e) {
 			
-			this.GetSample(0);
+			this.GetSample(this.toolsForm.mp3Player.GetMp3Time());
             this.Invalidate();
 		}
     }

@@ -389,8 +389,9 @@ namespace CalraVex
         }
 
         /// <summary>
-        /// Speed is Value / Maximum with Value 1 to 4, so frequency = 44100 * Value / 4. For
-        /// example, 3 gives 33075 and the label "Speed / 1.333333". Lower frequency lowers pitch,
+        /// Speed is Value / Maximum with Value 1 to 4, so frequency = the sound's default frequency
+        /// * Value / 4. For example, 3 gives 33075 for a 44100 Hz file and the label "Speed /
+        /// 1.333333". Lower frequency lowers pitch,
         /// and unless "Don't fix pitch" is checked the shifters raise it back by Maximum / Value:
         /// 1.33 for 3, 2 for 2, and 2 x 2 = 4 for 1. Only acts on a live channel.
         /// </summary>
@@ -540,6 +541,11 @@ namespace CalraVex
             // trackbar range.
             result = system.createSound(fileName, FMOD.MODE.LOOP_NORMAL | FMOD.MODE._2D | FMOD.MODE.SOFTWARE | FMOD.MODE.CREATESTREAM | FMOD.MODE.ACCURATETIME, ref sound);
             ERRCHECK(result);
+            // The file's own sample rate is the frequency that plays it at full speed.
+            float defaultVolume = 0, defaultPan = 0;
+            int defaultPriority = 0;
+            result = sound.getDefaults(ref defaultFrequency, ref defaultVolume, ref defaultPan, ref defaultPriority);
+            ERRCHECK(result);
             waveForm = toolsForm.waveForm;
             waveForm.SetSound(sound);
 
@@ -580,6 +586,12 @@ namespace CalraVex
                 channel.setPaused(true);
                 timer1.Stop();
                 isScrolling = true;
+                // Arrow and page keys scroll with no mouse-up to follow, so their seek is applied
+                // at once.
+                if (Control.MouseButtons == MouseButtons.None)
+                {
+                    positionTrackBar_MouseUp(sender, null);
+                }
             }
         }
 

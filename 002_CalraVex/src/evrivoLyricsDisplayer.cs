@@ -192,6 +192,7 @@ namespace CalraVex
 					{
 						SolidBrush brush = new SolidBrush(Color.FromArgb(0, 0, 128));
 						g.FillRectangle(brush, 0, layoutRect.Y, Width, font.Height);
+						brush.Dispose();
 					}
 
 					if(prevTime != -1 && nextTime != -1 &&
@@ -201,6 +202,7 @@ namespace CalraVex
 						{
 							SolidBrush brush = new SolidBrush(Color.FromArgb(0, 0, 80));
 							g.FillRectangle(brush, 0, layoutRect.Y, Width, font.Height);
+							brush.Dispose();
 						}
 						// Linear interpolation between the two stamps. With prevTime 1000,
 						// nextTime 1500 and mp3Time 1200, percent is 0.4, so with prevX 50 and
@@ -683,7 +685,11 @@ namespace CalraVex
 					break;
 
 				case '\\':
-					FocusMp3ToEditLine();
+					// Seeking needs a player and loaded lyrics.
+					if(mp3Player != null  &&  textFile != null  &&  textFile.lines != null)
+					{
+						FocusMp3ToEditLine();
+					}
 					Invalidate();
 					e.Handled = true;
 					break;
@@ -769,8 +775,9 @@ namespace CalraVex
 								}
 								timeSetViaCopy = true;
 								// Copying moved currentPos around, so it is put back before the
-								// snap below.
+								// snap below. The nearest identical line is the one copied.
 								textFile.timeCodeGrid[editLine].currentPos = editPosition;
+								break;
 							}
 						}
 					}
@@ -951,7 +958,7 @@ namespace CalraVex
 		
 		public void CombineLines(int index)
 		{
-			if(textFile.lines == null  ||  index < 0  ||   textFile.lines.Length < index+1)
+			if(textFile.lines == null  ||  index < 0  ||   textFile.lines.Length < index+2)
 			{
 				return;
 			}

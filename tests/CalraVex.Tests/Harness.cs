@@ -96,14 +96,14 @@ namespace CalraVex.Tests
 		/// <summary>
 		/// A short mono 16-bit WAV of a sine tone.
 		/// </summary>
-		public string WriteWav(string fileName, int seconds)
+		public string WriteWav(string fileName, int seconds, int rate = 44100)
 		{
 			string path = Path.Combine(WorkPath, fileName);
-			using(NAudio.Wave.WaveFileWriter writer = new NAudio.Wave.WaveFileWriter(path, new NAudio.Wave.WaveFormat(44100, 16, 1)))
+			using(NAudio.Wave.WaveFileWriter writer = new NAudio.Wave.WaveFileWriter(path, new NAudio.Wave.WaveFormat(rate, 16, 1)))
 			{
-				for(int i = 0; i < 44100 * seconds; i++)
+				for(int i = 0; i < rate * seconds; i++)
 				{
-					writer.WriteSample((float)Math.Sin(i * 2 * Math.PI * 440 / 44100) * 0.8f);
+					writer.WriteSample((float)Math.Sin(i * 2 * Math.PI * 440 / rate) * 0.8f);
 				}
 			}
 			return path;

@@ -47,6 +47,15 @@ namespace CalraVex.Tests
 			{
 				Assert.Equal(category.Text == "Anime" ? "Alpha" : "Beta", category.Nodes[0].Text);
 			}
+
+			// A comment between the versions is no version. The timer answers a warning, if any,
+			// so that a fault ends the test instead of hanging it.
+			string xml = Path.Combine(alpha, "Anime - Alpha.xml");
+			File.WriteAllText(xml, File.ReadAllText(xml).Replace("<version", "<!-- version --><version"));
+			Answer(delegate(Form form) { MessageBoxAnswer(DialogResult.OK)(form); return true; });
+			projects.ReloadProjects();
+			Pump(150);
+			Assert.Equal("Available Projects\r\n(2 projects 3 songs)", Get<Label>(projects, "projectTreeLabel").Text);
 		}
 
 		[Fact]
@@ -131,6 +140,14 @@ namespace CalraVex.Tests
 			Get<TextBox>(dialog, "versionBox").Text = "Live";
 			Call(dialog, "CheckInputsData");
 			Assert.True(Get<Button>(dialog, "FinishButton").Enabled);
+
+			// A folder that holds no loaded project makes a new project.
+			Directory.CreateDirectory(Path.Combine(SongsPath, "Pop", "Empty"));
+			Get<ComboBox>(dialog, "categoryBox").Text = "Pop";
+			Get<ComboBox>(dialog, "projectNameBox").Text = "Empty";
+			Call(dialog, "CheckInputsData");
+			Assert.False(Get<CheckBox>(dialog, "addToProjectBox").Checked);
+			Assert.True(Get<Button>(dialog, "FinishButton").Enabled);
 		}
 
 		[Fact]
@@ -146,9 +163,18 @@ namespace CalraVex.Tests
 			Get<ComboBox>(dialog, "projectNameBox").Text = "Gamma";
 			Get<CheckBox>(dialog, "copyRenameBox").Checked = true;
 			Call(dialog, "CheckInputsData");
+			string gamma = Path.Combine(SongsPath, "Rock", "Gamma");
+
+			// A copy that fails writes no project.
+			string mp3 = Get<TextBox>(dialog, "mp3TextBox").Text;
+			Get<TextBox>(dialog, "mp3TextBox").Text = Path.Combine(WorkPath, "gone.mp3");
+			Answer(MessageBoxAnswer(DialogResult.OK), MessageBoxAnswer(DialogResult.OK));
+			Click(dialog, "FinishButton_Click");
+			Assert.False(File.Exists(Path.Combine(gamma, "Rock - Gamma.xml")));
+
+			Get<TextBox>(dialog, "mp3TextBox").Text = mp3;
 			Answer(MessageBoxAnswer(DialogResult.OK));
 			Click(dialog, "FinishButton_Click");
-			string gamma = Path.Combine(SongsPath, "Rock", "Gamma");
 			Assert.Equal("pasted lyrics", File.ReadAllText(Path.Combine(gamma, "Rock_Gamma.txt")));
 			Assert.True(File.Exists(Path.Combine(gamma, "Rock_Gamma.mp3")));
 			Assert.Equal("Gamma", projects.currentProject.name);

@@ -116,6 +116,16 @@ namespace CalraVex.Tests
 			Click(editor, "CopyTextButton_Click");
 			Assert.Equal("からおけ きって", editor.GetTextBox().Text);
 			Assert.Equal("", pane.Text);
+
+			// Without the table beside the program the buttons convert nothing.
+			File.Delete(Path.Combine(StartupPath, "EVRIVOKanaTable.txt"));
+			main.Close();
+			Start();
+			pane = Get<TextBox>(main.textEditor, "textBox2");
+			main.textEditor.GetTextBox().Text = "karaoke";
+			Click(main.textEditor, "ConvertRomajiSepButton_Click");
+			Click(main.textEditor, "ConvHiraganaButton_Click");
+			Assert.Equal("", pane.Text);
 		}
 
 		[Fact]
@@ -126,7 +136,7 @@ namespace CalraVex.Tests
 			TextBox box = editor.GetTextBox();
 			box.Text = "la la_la\r\nno";
 			box.Select(0, 2);
-			Answer(MessageBoxAnswer(DialogResult.OK));
+			Answer(MessageBoxAnswer(DialogResult.Yes));
 			Click(editor, "UCaseButton_Click");
 			Assert.Equal("LA LA_LA\r\nno", box.Text);
 
@@ -192,6 +202,14 @@ namespace CalraVex.Tests
 			player.SetMp3Time(20000);
 			Assert.Equal(9999, player.GetMp3Time());
 
+			// Arrow and page keys on the track bar seek at once and playback goes on.
+			player.Play();
+			TrackBar track = Get<TrackBar>(player, "positionTrackBar");
+			track.Value = 5000;
+			Call(player, "positionTrackBar_Scroll", track, EventArgs.Empty);
+			Assert.False(player.IsPaused());
+			Assert.InRange(player.GetMp3Time(), 5000, 5300);
+
 			player.Stop();
 			Assert.Equal(0, player.GetMp3Time());
 			Assert.Equal("Play", Get<Button>(player, "PlayButton").Text);
@@ -241,6 +259,15 @@ namespace CalraVex.Tests
 			float volume = 0;
 			channel.getVolume(ref volume);
 			Assert.Equal(0.6f, volume);
+
+			// A file at 48000 Hz plays at the speed the bar shows too.
+			player.Stop();
+			player.OpenMp3(WriteWav("tone48.wav", 10, 48000));
+			player.Play();
+			int start = player.GetMp3Time();
+			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+			Pump(1000);
+			Assert.InRange((player.GetMp3Time() - start) * 100 / clock.ElapsedMilliseconds, 48, 52);
 		}
 
 		[Fact]

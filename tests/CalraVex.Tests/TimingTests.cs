@@ -65,7 +65,7 @@ namespace CalraVex.Tests
 			Assert.Equal(3, Get<int>(displayer, "editPosition"));
 
 			Call(main.textEditor, "EVRIVOTextEditor_Activated", main.textEditor, EventArgs.Empty);
-			Assert.StartsWith("[00:00:95]ka_[00:01:45]ra_[00:01:95]o_[00:02:45]ke[00:02:95]\r\n[00:04:95]ka_[00:05:45]ra_[00:05:95]o_[00:06:45]ke[00:06:95]\r\n", main.textEditor.GetTextBox().Text);
+			Assert.Equal("[00:00:95]ka_[00:01:45]ra_[00:01:95]o_[00:02:45]ke[00:02:95]\r\n[00:04:95]ka_[00:05:45]ra_[00:05:95]o_[00:06:45]ke[00:06:95]", main.textEditor.GetTextBox().Text);
 		}
 
 		[Fact]
@@ -119,6 +119,7 @@ namespace CalraVex.Tests
 			player.OpenMp3(WriteWav("song.wav", 20));
 			Key(displayer, Keys.Down);
 			Key(displayer, Keys.Delete);
+			Press(displayer, '\\');
 			Press(displayer, 'p');
 			Pump(50);
 			Press(displayer, ' ');
@@ -184,6 +185,12 @@ namespace CalraVex.Tests
 		[Fact]
 		public void TimeShifterShiftsAppliesAndUndoes()
 		{
+			// In a fresh program there is no text to shift.
+			Start();
+			Click(main.timeShifter, "EarlierButton_Click");
+			Click(main.timeShifter, "ShiftLaterButton_Click");
+			main.Close();
+
 			StartPlaying("[00:01:50]ka[00:02:00]");
 			EVRIVOTimeShiftForm shifter = main.timeShifter;
 			Call(shifter, "EVRIVOTimeShiftForm_Activated", shifter, EventArgs.Empty);
@@ -203,7 +210,14 @@ namespace CalraVex.Tests
 			Click(shifter, "ShiftLaterButton_Click");
 			Click(shifter, "ApplyButton_Click");
 			Call(shifter, "EVRIVOTimeShiftForm_Deactivate", shifter, EventArgs.Empty);
-			Assert.StartsWith("[00:02:50]ka[00:03:00]\r\n", main.textEditor.GetTextBox().Text);
+			Assert.Equal("[00:02:50]ka[00:03:00]", main.textEditor.GetTextBox().Text);
+
+			// A closed time-shifter is built again by the Timecodes menu.
+			shifter.Close();
+			Click(main, "menuItemTimeShifter_Click");
+			Assert.False(main.timeShifter.IsDisposed);
+			Assert.True(main.timeShifter.Visible);
+			Assert.Same(main, main.timeShifter.MdiParent);
 		}
 
 		[Fact]
@@ -219,6 +233,7 @@ namespace CalraVex.Tests
 			Assert.False(grid.hasChanged);
 			Assert.Equal(line, grid.GetTimeCodedLine());
 			Assert.Equal(4, grid.GetTimeCodeString().timeCodes.Length);
+			Assert.Equal("kara", EVRIVOTimeCodeString.GetTimeCodeStringFromLine("[00:01:00]ka[00:02:00]ra").text);
 
 			// Pushing from the end backwards gathers the codes in the end slot in time order.
 			grid.currentPos = 2;
