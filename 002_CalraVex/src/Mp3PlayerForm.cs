@@ -389,9 +389,9 @@ namespace CalraVex
         }
 
         /// <summary>
-        /// Speed is Value / Maximum with Value 1 to 4, so frequency = the sound's default frequency
-        /// * Value / 4. For example, 3 gives 33075 for a 44100 Hz file and the label "Speed /
-        /// 1.333333". Lower frequency lowers pitch,
+        /// Speed is Value / Maximum with Value 1 to 4, so frequency = the file's own frequency *
+        /// Value / 4. For example, 3 gives 33075 for a 44100 Hz file and the label
+        /// "Speed / 1.333333". Lower frequency lowers pitch,
         /// and unless "Don't fix pitch" is checked the shifters raise it back by Maximum / Value:
         /// 1.33 for 3, 2 for 2, and 2 x 2 = 4 for 1. Only acts on a live channel.
         /// </summary>
