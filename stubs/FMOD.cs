@@ -217,7 +217,11 @@ namespace FMOD
 		{
 			if(mpegFile != null)
 			{
-				mpegFile.Time = global::System.TimeSpan.FromSeconds((double)pcm / sampleRate);
+				// NLayer lands on the start of a frame, and the first samples it decodes there lack the
+				// frames before them: land two long frames (2 x 1152 samples) early and decode on to pcm.
+				mpegFile.Time = global::System.TimeSpan.FromSeconds(global::System.Math.Max(0, ((double)pcm - 2304) / sampleRate));
+				float[] skipped = new float[pcm * channels - mpegFile.Position / sizeof(float)];
+				mpegFile.ReadSamples(skipped, 0, skipped.Length);
 			}
 			else
 			{

@@ -296,6 +296,22 @@ namespace CalraVex.Tests
 				}
 				Assert.True(drawn > 0);
 			}
+
+			// A 1 s mp3 of a tone is read at the play position in 10 ms steps up to its end; what
+			// is read is the tone, not the silence of a decoder that starts cold at each seek.
+			main.mp3Player.OpenMp3(Path.Combine(DataPath, "song.mp3"));
+			main.mp3Player.Play();
+			int loud = 0;
+			for(int ms = 0; ms <= 1000; ms += 10)
+			{
+				main.mp3Player.SetMp3Time(ms);
+				Call(main.waveForm, "timer1_Tick", null, EventArgs.Empty);
+				if(Array.Exists(Get<short[]>(main.waveForm, "peakdata"), sample => sample > 10000))
+				{
+					loud++;
+				}
+			}
+			Assert.True(loud > 90);
 		}
 	}
 }
