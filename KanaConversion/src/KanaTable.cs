@@ -74,7 +74,7 @@ namespace KanaConversion
 				syllable = (Syllable)obj;
 				if (syllable.romaji == "ltu") 
 				{
-					ltuSyllable = (Syllable)obj;
+					ltuSyllable = syllable;
 					break;
 				}
 			}
