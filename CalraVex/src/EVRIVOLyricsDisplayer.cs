@@ -138,7 +138,7 @@ namespace CalraVex
 			RectangleF	layoutRect = new RectangleF(x, y, w, h);
 			RectangleF	itemRect = GetStringRect(" ", font, layoutRect, stringFormat, g);
 			float		inc = font.Height;
-			PointF[]	m_trianglePts = new PointF[3];
+			PointF[]	trianglePts = new PointF[3];
 
 			int mp3Time = 0;
 			if(mp3Player != null)
@@ -260,13 +260,13 @@ namespace CalraVex
 							s = line.Substring(0, j);
 							itemRect = GetStringRect(s, font, layoutRect, stringFormat, g);
 							// A 4-pixel triangle marks the right edge of each stamped prefix.
-							m_trianglePts[0].X = itemRect.X+itemRect.Width;
-							m_trianglePts[0].Y = itemRect.Y+itemRect.Height-4;
-							m_trianglePts[1].X = itemRect.X+itemRect.Width;
-							m_trianglePts[1].Y = itemRect.Y+itemRect.Height;
-							m_trianglePts[2].X = itemRect.X+itemRect.Width-4;
-							m_trianglePts[2].Y = itemRect.Y+itemRect.Height;
-							g.FillPolygon(Brushes.LightGray, m_trianglePts);
+							trianglePts[0].X = itemRect.X+itemRect.Width;
+							trianglePts[0].Y = itemRect.Y+itemRect.Height-4;
+							trianglePts[1].X = itemRect.X+itemRect.Width;
+							trianglePts[1].Y = itemRect.Y+itemRect.Height;
+							trianglePts[2].X = itemRect.X+itemRect.Width-4;
+							trianglePts[2].Y = itemRect.Y+itemRect.Height;
+							g.FillPolygon(Brushes.LightGray, trianglePts);
 
 							if(mp3Time > textFile.timeCodeGrid[i].times[j][0])
 							{

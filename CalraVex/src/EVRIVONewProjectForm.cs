@@ -979,14 +979,14 @@ namespace CalraVex
 
 			if(addProject==null)
 			{
-				EVRIVOProject addProject1=new EVRIVOProject();
-				addProject1.name=projectNameBox.Text;
-				addProject1.category=categoryBox.Text;
-				addProject1.projectFolder=projectPath;
-				addProject1.AddSong(newSong);
+				EVRIVOProject newProject=new EVRIVOProject();
+				newProject.name=projectNameBox.Text;
+				newProject.category=categoryBox.Text;
+				newProject.projectFolder=projectPath;
+				newProject.AddSong(newSong);
 				// The description file is named "<category> - <name>.xml" and placed inside the
 				// project folder, e.g. "Rock - Song.xml".
-				addProject1.GenerateXml(projectPath+"\\"+addProject1.category+" - "+addProject1.name+".xml");
+				newProject.GenerateXml(projectPath+"\\"+newProject.category+" - "+newProject.name+".xml");
 			}
 			else
 			{

@@ -3,11 +3,11 @@ using System.Collections;
 using System.IO;
 using System.Xml;
 
-using cs=System.Windows.Forms;
+using System.Windows.Forms;
 
 namespace CalraVex {
 	/// <summary>
-	/// EVRIVO Song
+	/// EVRIVO Project
 	/// </summary>
 	public class EVRIVOProject {
 		public string		name = "untitled";
@@ -29,7 +29,7 @@ namespace CalraVex {
 		public	XmlDocument			xmlDoc;
 		public	bool				changed;
 		public	bool				skipChangelist;
-		public	cs.TreeNode			node;
+		public	TreeNode			node;
 
 		public EVRIVOProject() { }
 
@@ -92,7 +92,7 @@ namespace CalraVex {
 
 		private EVRIVOSong CreateSongFromVersionNode(XmlNode node) {
 			if(node.Name != "version")
-				cs.MessageBox.Show("Song node tag is not a version node!", "Error reading xml", cs.MessageBoxButtons.OK, cs.MessageBoxIcon.Stop);
+				MessageBox.Show("Song node tag is not a version node!", "Error reading xml", MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			
 			EVRIVOSong s = new EVRIVOSong();
 			s.project = this;
@@ -186,8 +186,8 @@ namespace CalraVex {
 			writer.Close();
 		}
 
-		public cs.TreeNode CreateTreeNode() {
-			node = new cs.TreeNode();
+		public TreeNode CreateTreeNode() {
+			node = new TreeNode();
 			node.Text = name;
 			// Tag carries the folder path so a selected tree node can be mapped back to its
 			// project.
@@ -259,11 +259,11 @@ namespace CalraVex {
 			Console.WriteLine(copy.category);
 			Console.WriteLine(copy.name);
 			foreach(EVRIVOSong s in songs) {
-				EVRIVOSong song2 = new EVRIVOSong();
-				song2.txtFileName = this.CreateFileName("", newCategory, newName, s.versionName, ".txt");
-				song2.mp3FileName = this.CreateFileName("", newCategory, newName, s.versionName, ".mp3");
-				Console.WriteLine("Song rename txt: " + song2.txtFileName);
-				Console.WriteLine("Song rename mp3: " + song2.mp3FileName);
+				EVRIVOSong renamedSong = new EVRIVOSong();
+				renamedSong.txtFileName = this.CreateFileName("", newCategory, newName, s.versionName, ".txt");
+				renamedSong.mp3FileName = this.CreateFileName("", newCategory, newName, s.versionName, ".mp3");
+				Console.WriteLine("Song rename txt: " + renamedSong.txtFileName);
+				Console.WriteLine("Song rename mp3: " + renamedSong.mp3FileName);
 			}
 		}
 

@@ -665,10 +665,10 @@ namespace CalraVex {
 			}
 
 			foreach(EVRIVOProject project in projects) {
-				foreach(TreeNode node2 in projectTree.Nodes) {
-					if(node2.Tag.ToString() == project.parentFolder) {
-						node2.Nodes.Add(project.CreateTreeNode());
-						node2.Collapse();
+				foreach(TreeNode categoryNode in projectTree.Nodes) {
+					if(categoryNode.Tag.ToString() == project.parentFolder) {
+						categoryNode.Nodes.Add(project.CreateTreeNode());
+						categoryNode.Collapse();
 					}
 				}
 			}

@@ -147,14 +147,14 @@ namespace CalraVex {
 		}
 
         private void EVRIVOWaveForm_Paint(object sender, System.Windows.Forms.PaintEventArgs e) {
-            Pen panl1	=	new Pen(Color.FromArgb(120, 200, 160));
-			Pen pwhil	=	new Pen(Color.White);
+            Pen wavePen	=	new Pen(Color.FromArgb(120, 200, 160));
+			Pen whitePen	=	new Pen(Color.White);
 
 			int pos			= this.toolsForm.mp3Player.GetMp3Time();
 
 			if (peakdata == null){
-				panl1.Dispose();
-				pwhil.Dispose();
+				wavePen.Dispose();
+				whitePen.Dispose();
 				return;
 			}
 
@@ -165,12 +165,12 @@ namespace CalraVex {
 				// pos_int rises by one per column, so columns past audiolength are not drawn, e.g.
 				// position 95 and length 100 draw columns 0 to 4.
 				if (pos_int < this.audiolength ){
-					g.DrawLine(panl1,i,0,i,rawBuffer[i]);
+					g.DrawLine(wavePen,i,0,i,rawBuffer[i]);
 				}
 				pos_int++;
 			}
-			panl1.Dispose();
-			pwhil.Dispose();
+			wavePen.Dispose();
+			whitePen.Dispose();
 
         }
 

@@ -356,12 +356,12 @@ namespace CalraVex
 
             // The grid is read at index line.Length, so it must hold line.Length + 1 slots; the
             // last one is for marks after the final character.
-            EVRIVOTimeCodeString sstrCodes = EVRIVOTimeCodeString.GetTimeCodeStringFromLine (inString);
-            EVRIVOTimeCodeGrid testGrid = new EVRIVOTimeCodeGrid ();
-            testGrid.CreateFromLine (inString, sstrCodes);
+            EVRIVOTimeCodeString timeCodeString = EVRIVOTimeCodeString.GetTimeCodeStringFromLine (inString);
+            EVRIVOTimeCodeGrid timeCodeGrid = new EVRIVOTimeCodeGrid ();
+            timeCodeGrid.CreateFromLine (inString, timeCodeString);
             int i = 0;
 
-            string line = testGrid.GetLineOnly ();
+            string line = timeCodeGrid.GetLineOnly ();
 
             bool nextIsLetter = false;
             bool lastIsLetter = false;
@@ -370,7 +370,7 @@ namespace CalraVex
             i = 0;
             for (; i < line.Length + 1; i++) {
                 nextIsLetter = false;
-                if (testGrid.timeSet [i]) {
+                if (timeCodeGrid.timeSet [i]) {
                     // A time mark ends the current syllable, and that syllable is output as it is,
                     // without romanizing. The mark or marks then follow it.
                     if (buffer.Length > 0) {
@@ -378,8 +378,8 @@ namespace CalraVex
                         lastSyllable = buffer;
                         buffer = "";
                     }
-                    for (int timeindex = 0; timeindex < testGrid.times [i].Length; timeindex++) {//In case the same letter has two time codes, output again, for both.
-                        outString = outString + MSToString (testGrid.times [i] [timeindex]);
+                    for (int timeindex = 0; timeindex < timeCodeGrid.times [i].Length; timeindex++) {//In case the same letter has two time codes, output again, for both.
+                        outString = outString + MSToString (timeCodeGrid.times [i] [timeindex]);
                     }
                 }
                 if (i < line.Length) {
@@ -473,11 +473,11 @@ namespace CalraVex
         {
             string outString = "";
 
-            EVRIVOTimeCodeString sstrCodes = EVRIVOTimeCodeString.GetTimeCodeStringFromLine (inString);
-            EVRIVOTimeCodeGrid testGrid = new EVRIVOTimeCodeGrid ();
-            testGrid.CreateFromLine (inString, sstrCodes);
+            EVRIVOTimeCodeString timeCodeString = EVRIVOTimeCodeString.GetTimeCodeStringFromLine (inString);
+            EVRIVOTimeCodeGrid timeCodeGrid = new EVRIVOTimeCodeGrid ();
+            timeCodeGrid.CreateFromLine (inString, timeCodeString);
 
-            string line = testGrid.GetLineOnly ();
+            string line = timeCodeGrid.GetLineOnly ();
             string trimmedLine = line.Trim ();
             int lNum = 0;
             bool begun = false;
@@ -494,19 +494,19 @@ namespace CalraVex
                     // A mark on leading whitespace moves to the first kept character, but only if
                     // that character has no mark of its own; otherwise the leading mark is
                     // dropped.
-                    if (testGrid.timeSet [i]) {
+                    if (timeCodeGrid.timeSet [i]) {
                         oldTimeCode = "";
-                        for (int timeindex = 0; timeindex < testGrid.times [i].Length; timeindex++) {
-                            oldTimeCode += MSToString (testGrid.times [i] [timeindex]);
+                        for (int timeindex = 0; timeindex < timeCodeGrid.times [i].Length; timeindex++) {
+                            oldTimeCode += MSToString (timeCodeGrid.times [i] [timeindex]);
                         }
                         if (begun)
                             oldTimeCode = "";
                     }
                 }
                 if (begun && !done) {
-                    if (testGrid.timeSet [i]) {
-                        for (int timeindex = 0; timeindex < testGrid.times [i].Length; timeindex++) {
-                            outString += MSToString (testGrid.times [i] [timeindex]);
+                    if (timeCodeGrid.timeSet [i]) {
+                        for (int timeindex = 0; timeindex < timeCodeGrid.times [i].Length; timeindex++) {
+                            outString += MSToString (timeCodeGrid.times [i] [timeindex]);
                         }
                     } else if (oldTimeCode != "") {
                         outString += oldTimeCode;
@@ -519,8 +519,8 @@ namespace CalraVex
                         done = true;
                     }
                 }
-                if (done && testGrid.timeSet [i] && lNum > trimmedLine.Length) {
-                    outString += MSToString (testGrid.times [i] [0]);
+                if (done && timeCodeGrid.timeSet [i] && lNum > trimmedLine.Length) {
+                    outString += MSToString (timeCodeGrid.times [i] [0]);
                     break;
                 }
                 if (begun) {
