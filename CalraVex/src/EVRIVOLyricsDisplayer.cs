@@ -172,7 +172,7 @@ namespace CalraVex
 
 							if(mp3Time > textFile.timeCodeGrid[i].times[j][0])
 							{
-								prevTime = (int)textFile.timeCodeGrid[i].times[j][0];
+								prevTime = textFile.timeCodeGrid[i].times[j][0];
 								prevX = itemRect.X+itemRect.Width;
 							}
 						
@@ -181,7 +181,7 @@ namespace CalraVex
 							if(nextTime == -1 && 
 								mp3Time < textFile.timeCodeGrid[i].times[j][0])
 							{
-								nextTime = (int)textFile.timeCodeGrid[i].times[j][0];
+								nextTime = textFile.timeCodeGrid[i].times[j][0];
 								nextX = itemRect.X+itemRect.Width;
 								nextPos = j;
 								break;
@@ -270,14 +270,14 @@ namespace CalraVex
 
 							if(mp3Time > textFile.timeCodeGrid[i].times[j][0])
 							{
-								prevTime = (int)textFile.timeCodeGrid[i].times[j][0];
+								prevTime = textFile.timeCodeGrid[i].times[j][0];
 								prevX = itemRect.X+itemRect.Width;
 							}
 						
 							if(nextTime == -1 && 
 								mp3Time < textFile.timeCodeGrid[i].times[j][0])
 							{
-								nextTime = (int)textFile.timeCodeGrid[i].times[j][0];
+								nextTime = textFile.timeCodeGrid[i].times[j][0];
 								nextX = itemRect.X+itemRect.Width;
 								nextPos = j;
 								break;
