@@ -571,7 +571,6 @@ namespace CalraVex {
 		//Find a new project by xml file
 		private bool FindProjectXml(ArrayList pList, string path) {
 			string[] xmlFiles = Directory.GetFiles(path, "*.xml");
-			string[] subdirs = Directory.GetDirectories(path);
 			EVRIVOProject project;
 			bool foundXml = false;
 
@@ -584,7 +583,6 @@ namespace CalraVex {
 				// Any .xml file marks the folder as handled, even one CreateFromXml rejects, so
 				// that folder's subfolders are not scanned.
 				foundXml = true;
-				project = null;
 			}
 			return foundXml;
 		}
@@ -709,10 +707,7 @@ namespace CalraVex {
 		}
 
 		private void projectTree_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e) {
-			EVRIVOProject project;
-
-			project = FindProject(projectTree.SelectedNode);
-			currentProject = project;
+			currentProject = FindProject(projectTree.SelectedNode);
 			SetCurrentProject(currentProject);
 			toolsForm.mediaViewer.UpdateMedia();
 			toolsForm.textEditor.CheckCurrentProject();
@@ -999,8 +994,7 @@ namespace CalraVex {
 				file.WriteLine("<tr><td>Category</td><td>Song name</td><td>Artist</td><td>Album</td><td>Series</td><td>Comment</td></tr>\r\n");
 			}
 
-			foreach(object temp in sortedProjectsByCategory) {
-				EVRIVOProject p = (EVRIVOProject)temp;
+			foreach(EVRIVOProject p in sortedProjectsByCategory) {
 
                 if (compareCat != p.category) {
 					// Moves to the next row colour on each new category, cycling from -1 to 0, 1,
@@ -1056,8 +1050,7 @@ namespace CalraVex {
 			else {
 				file.WriteLine("<tr><td>Artist</td><td>Song Name</td><td>Category</td><td>Album</td><td>Series</td><td>Comment</td></tr>\r\n");
 			}
-			foreach(object temp in sortedProjectsByArtist) {
-				EVRIVOProject p = (EVRIVOProject)temp;
+			foreach(EVRIVOProject p in sortedProjectsByArtist) {
 
                 // Projects with an empty artist are left out of the artist table.
                 if (p.artist != "") {
