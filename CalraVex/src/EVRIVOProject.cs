@@ -74,9 +74,9 @@ namespace CalraVex {
 					}
 					// Each child element of "song" becomes one version. A child with another tag
 					// still produces a song after the warning; comments and text are skipped.
-					foreach(XmlNode vnode in node.ChildNodes) {
-						if(vnode.NodeType == XmlNodeType.Element)
-							list.Add(CreateSongFromVersionNode(vnode));
+					foreach(XmlNode versionNode in node.ChildNodes) {
+						if(versionNode.NodeType == XmlNodeType.Element)
+							list.Add(CreateSongFromVersionNode(versionNode));
 					}
 				}
 			}
@@ -221,12 +221,12 @@ namespace CalraVex {
 
 		public string[] GetModifiedFiles() {
 			ArrayList list = new ArrayList();
-			DateTime d = GetModificationDate();
+			DateTime projectDate = GetModificationDate();
 			foreach(string file in Directory.GetFiles(projectFolder)) {
-				DateTime fd = File.GetLastWriteTime(file);
+				DateTime fileDate = File.GetLastWriteTime(file);
 				// Only the calendar day is compared, so any file written on the folder's
 				// last-write day counts, whatever the time.
-				if(fd.ToShortDateString() == d.ToShortDateString()) {
+				if(fileDate.ToShortDateString() == projectDate.ToShortDateString()) {
 					list.Add(file);
 				}
 			}

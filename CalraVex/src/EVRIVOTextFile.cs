@@ -58,7 +58,7 @@ namespace CalraVex {
 		}
 
 		public bool SaveTextFile(string path) {
-			fileName = path; ;
+			fileName = path;
 			StreamWriter stream = new StreamWriter(path, false, System.Text.Encoding.Default);
 			stream.Write(text);
 			stream.Close();
