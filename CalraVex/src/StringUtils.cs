@@ -157,7 +157,7 @@ namespace CalraVex
             for (int i = 0; i < inString.Length; i++) {
                 // Only lowercase letters fail the test, so digits, punctuation and an empty word
                 // all count as uppercase.
-                if (Char.IsLower (inString.ToString (), i)) {
+                if (Char.IsLower (inString, i)) {
                     return false;
                 }
             }
