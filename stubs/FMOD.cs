@@ -217,8 +217,9 @@ namespace FMOD
 		{
 			if(mpegFile != null)
 			{
-				// NLayer lands on the start of a frame, and the first samples it decodes there lack the
-				// frames before them: land two long frames (2 x 1152 samples) early and decode on to pcm.
+				// NLayer lands on the start of a frame, and the first samples it decodes there
+				// lack the frames before them: land two long frames (2 x 1152 samples) early
+				// and decode on to pcm.
 				mpegFile.Time = global::System.TimeSpan.FromSeconds(global::System.Math.Max(0, ((double)pcm - 2304) / sampleRate));
 				float[] skipped = new float[pcm * channels - mpegFile.Position / sizeof(float)];
 				mpegFile.ReadSamples(skipped, 0, skipped.Length);
